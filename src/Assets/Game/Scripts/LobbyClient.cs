@@ -1,0 +1,7 @@
+namespace Assets.Game.Scripts
+{
+    public class LobbyClient
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PointPositionCorrection : MonoBehaviour {
+
+    public void Start()
+    {
+    }
+}

@@ -1,0 +1,84 @@
+using UnityEngine;
+
+public class SpriteSpawnManager : MonoBehaviour {
+
+    // spawn timer
+    public float spawnTime;         // time between spawn of next object
+    private float currentTime;
+
+    // RANDOM VALUE
+    private System.Random randomValue;
+
+
+
+    private void Awake()
+    {
+        GameEvent.Subscribe(OnContinueGame);
+
+        randomValue = new System.Random();
+    }
+
+    private void Start()
+    {
+        // only here for first time loading
+        GameEvent.SetGameState(GameStateID.Menu);
+    }
+
+    // spawn form everytime the time is greater than the current time
+    // the current time skip ahead by the spawn tim + timer
+    private void Update()
+    {
+        // Spawning needs three things at once: the timer has run out, the state is Playing and the
+        // game is not paused. Time.time keeps running during a pause, so a spawn can fire on the
+        // first frame after unpausing.
+        if (Time.time > currentTime && GameEvent.CurrentGameState == GameStateID.Playing && !GameManager.CurrentManager.IsPaused)
+        {
+            SpawnObject();
+            currentTime = Time.time + spawnTime;
+        }
+    }
+
+
+    private void SpawnForSpecificMode(GameLevel mode)
+    {
+        switch (mode)
+        {
+            case GameLevel.Basic:
+                int chooseNextForm2;
+                // Loops until it picks an index whose form is not active. If every form in the
+                // list is active, this never ends and the frame hangs.
+                do
+                {
+                    // Next's upper bound is exclusive, so a list of length 4 yields 0 to 3; an
+                    // empty list always yields 0.
+                    chooseNextForm2 = randomValue.Next(0, GameManager.CurrentManager.FormListBasic.Length);
+                }
+                while (GameManager.CurrentManager.IsFormActive( chooseNextForm2));
+                GameManager.CurrentManager.SpawnFormByID(chooseNextForm2);
+                break;
+            case GameLevel.Trouble:
+                int chooseNextForm3;
+                do
+                {
+                    chooseNextForm3 = randomValue.Next(0, GameManager.CurrentManager.FormListTrouble.Length);
+                }
+                while (GameManager.CurrentManager.IsFormActive(chooseNextForm3));
+                GameManager.CurrentManager.SpawnFormByID(chooseNextForm3);
+                break;
+        }
+    }
+
+    private void SpawnObject()
+    {
+        SpawnForSpecificMode(GameManager.CurrentManager.CurrentMode);
+    }
+    public void OnContinueGame(GameEventParameter parameter, object content)
+    {
+        if (parameter == GameEventParameter.Playing)
+        {
+            // Moving to Playing pushes the first spawn back by one full interval, for example
+            // spawnTime 2 at time 10 gives the first spawn after 12.
+            currentTime = Time.time + spawnTime;
+        }
+    }
+}
