@@ -1,0 +1,9 @@
+public enum GameEventParameter
+{
+    GameStarted,
+    Waiting,
+    Playing,
+    GamePuased,
+    Ground,
+    GameOver
+}

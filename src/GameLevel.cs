@@ -1,0 +1,5 @@
+public enum GameLevel
+{
+    Basic,
+    Trouble
+}

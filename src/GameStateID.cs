@@ -1,0 +1,10 @@
+public enum GameStateID
+{
+    Menu,
+    GameModes,
+    Shop,
+    Waiting,
+    Playing,
+    Pause,
+    EndOfGame
+}

@@ -1,0 +1,5 @@
+public interface IFormData
+{
+    int formID { get; set; }
+    int spawnID { get; set; }
+}
