@@ -274,7 +274,7 @@ public class GameManager : MonoBehaviour,IFormData {
 	{
 		switch (parameter)
 		{
-		case GameEventParameter.Waiting:
+		case GameEventParameter.GameStarted:
 			   TabIcon.SetActive(false);
 			break;
 		case GameEventParameter.GameOver:

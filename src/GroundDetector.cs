@@ -67,7 +67,7 @@ public class GroundDetector : MonoBehaviour {
 		{
 			IgnoreCollision = false;
 		}
-		else if(parameter == GameEventParameter.Waiting)
+		else if(parameter == GameEventParameter.GameStarted)
 		{
 			IgnoreCollision = false;
 		}
