@@ -30,6 +30,7 @@ public class PurchaseController : MonoBehaviour, IStoreListener
         var builder = ConfigurationBuilder.Instance(module);
         builder.AddProduct("no_ads", ProductType.NonConsumable);
         builder.AddProduct("vip_licence", ProductType.NonConsumable);
+        builder.AddProduct(kItems, ProductType.NonConsumable);
 
         UnityPurchasing.Initialize(this, builder);
     }
