@@ -45,8 +45,8 @@ public class SpriteSpawnManager : MonoBehaviour {
         {
             case GameLevel.Basic:
                 int chooseNextForm2;
-                // Loops until it picks an index whose form is not active. If every form in the
-                // list is active, this never ends and the frame hangs.
+                // Loops until it picks an index whose form is not active; SpawnObject calls it only
+                // when there is one.
                 do
                 {
                     // Next's upper bound is exclusive, so a list of length 4 yields 0 to 3; an
@@ -70,7 +70,17 @@ public class SpriteSpawnManager : MonoBehaviour {
 
     private void SpawnObject()
     {
-        SpawnForSpecificMode(GameManager.CurrentManager.CurrentMode);
+        GameManager manager = GameManager.CurrentManager;
+        int forms = manager.CurrentMode == GameLevel.Basic ? manager.FormListBasic.Length : manager.FormListTrouble.Length;
+        // When every form of the mode is active, this spawn is skipped; the next is tried a spawnTime later.
+        for (int i = 0; i < forms; i++)
+        {
+            if (!manager.IsFormActive(i))
+            {
+                SpawnForSpecificMode(manager.CurrentMode);
+                break;
+            }
+        }
     }
     public void OnContinueGame(GameEventParameter parameter, object content)
     {
