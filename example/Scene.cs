@@ -111,6 +111,7 @@ public static class Scene
         game.troubleSpawnPoint = At(Obj("TroubleSpawnPoint"), 0, 6).transform;
         GameObject playing = ui.UserInterface[4].PrefabItem, end = ui.UserInterface[6].PrefabItem;
         game.scoreText = Add<Text>("Score", playing);
+        game.scoreText.text = "0";
         game.ScoreAnim = game.scoreText.gameObject.AddComponent<Animation>();
         game.wastedPointsText = Add<Text>("Wasted", playing);
         game.ScoreText = Add<Text>("Score", end);

@@ -287,6 +287,7 @@ namespace UnityEngine
             frame = 0;
             Time.time = 0;
             Application.platform = RuntimePlatform.LinuxPlayer;
+            Screen.SetResolution(0, 0, false);
             PlayerPrefs.DeleteAll();
             TouchScreenKeyboard.Opened = null;
             Advertisements.Advertisement.initialized = false;
