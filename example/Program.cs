@@ -144,6 +144,8 @@ public static class Program
             foreach (Component part in gameObject.Components)
                 if (part is Text text)
                     view[path + " text"] = text.text;
+                else if (part is InputField field)
+                    view[path + " text"] = field.text;
                 else if (part is Slider slider)
                     view[path + " value"] = slider.value.ToString(CultureInfo.InvariantCulture);
                 else if (part is Button button)

@@ -137,6 +137,8 @@ public static class Scene
         move.outOfScreenText = Obj("OutOfScreenText", playing);
         move.CubeHopForce = new Vector2(0, 300);
         move.rotationSpeed = 90;
+        move.moveSpeed = 2;
+        move.PlayerParticle = game.PlayerFX;
 
         At(Obj("Ground"), 0, -5).AddComponent<Collider2D>().gameObject.AddComponent<GroundDetector>();
         var camera = Add<CameraController>("Main Camera");
