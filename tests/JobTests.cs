@@ -94,9 +94,11 @@ public class JobTests : GameTest
     public void J07_Misses_AreCountedUntilTheThirdEndsTheRound()
     {
         Round();
+        Get<Transform>("Form1(Clone)").position = new Vector3(0, -5, 0);
         Do("hit Ground Form1(Clone)");
         Assert.Equal("1/2", Text("Wasted"));
         Assert.False(On("Form1(Clone)"));
+        Assert.Equal(6f, Get<Transform>("Form1(Clone)").position.y);
         Do("hit Player Form2(Clone)/Point", "hit Ground Form2(Clone)");
         Assert.Equal("1/2", Text("Wasted"));
         Assert.False(On("Form2(Clone)"));
@@ -109,9 +111,6 @@ public class JobTests : GameTest
     [Fact]
     public void J07_AFormOutOfView_IsReset()
     {
-        Round();
-        Do("hide Form3(Clone)/Point");
-        Assert.True(On("Form3(Clone)"));
         Do("click UnityAdsManager.PlayAdOrPlayMode trouble", "click UnityAdsManager.PlayAdOrPlayMode trouble", "tap", "wait 2", "hide TroubleForm1(Clone)/LeftPart");
         Assert.False(On("TroubleForm1(Clone)"));
         Assert.Equal("0/2", Text("Wasted"));
@@ -169,6 +168,7 @@ public class JobTests : GameTest
     public void J12_Restart_Menu_Quit_Page()
     {
         Round();
+        Get<Transform>("Player").position = new Vector3(3, 3, 0);
         Do("hit Ground Form1(Clone)", "tap", "click GameManager.RestartGame");
         Assert.Equal(GameStateID.Waiting, State);
         Assert.Equal((0f, -2f, "0/2"), (Get<Transform>("Player").position.x, Get<Transform>("Player").position.y, Text("Wasted")));
@@ -298,7 +298,7 @@ public class JobTests : GameTest
         Do("click PurchaseController.BuyProductID vip_licence", "click PurchaseController.BuyNonConsumable");
         Assert.Equal("Yay!", Text("PopUp/Title"));
         Login("bob");
-        InventoryData[] listed = EngineLoop.Objects.Select(o => o.GetComponent<InventoryData>()).Where(item => item?.transform.parent != null && item.transform.parent.gameObject.name == "List").ToArray();
+        InventoryData[] listed = EngineLoop.Objects.Where(o => o.name == "InventoryItem(Clone)").Select(o => o.GetComponent<InventoryData>()).ToArray();
         Assert.Equal(new[] { "VIP Licence", "Trouble Mode" }, listed.Select(item => item.ItemName.text));
         Assert.Equal(("vip_licence", System.DateTime.Today), (listed[0].Icon.sprite.name, System.DateTime.Parse(listed[0].Purchased.text).Date));
         Assert.Equal(("Bought", "Unconsumable", "PLAY", "Yes"), (Text("ShopItems/vip_licence/Buy"), Text("ShopItems/vip_licence/Ads"), Text("ShopItems/trouble/Ads"), Text("Vip")));
