@@ -69,7 +69,7 @@ namespace UnityEngine
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public IEnumerable<Component> Components => components;
 
-        public IEnumerable<GameObject> Tree() =>
+        internal IEnumerable<GameObject> Tree() =>
             new[] { this }.Concat(transform.children.ToList().SelectMany(child => child.gameObject.Tree()));
 
         public void SetActive(bool value)
