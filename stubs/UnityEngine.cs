@@ -45,12 +45,11 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
 
+        // A UI object is made with typeof(RectTransform), which takes the place of its Transform.
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
             transform = (Transform)Attach(components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
-            foreach (Type type in components.Where(type => type != typeof(RectTransform)))
-                Attach((Component)Activator.CreateInstance(type));
             EngineLoop.objects.Add(this);
         }
 
