@@ -73,6 +73,10 @@ public class GameManager : MonoBehaviour,IFormData {
         QualitySettings.realtimeReflectionProbes = false; 
         QualitySettings.maxQueuedFrames = 60;
 	}
+
+	void OnDestroy(){
+		GameEvent.UnSubscribe(OnGameEvent);
+	}
 	
 	void SetUpForMode(GameLevel mode){
         switch(mode){

@@ -7,6 +7,11 @@ public class GroundDetector : MonoBehaviour {
     {
         GameEvent.Subscribe(OnEventRaised);
     }
+
+    void OnDestroy()
+    {
+        GameEvent.UnSubscribe(OnEventRaised);
+    }
     public void OnTriggerEnter2D(Collider2D collider){
         if (GameManager.CurrentManager.CurrentMode == GameLevel.Basic)
         {

@@ -26,6 +26,11 @@ public class PlayerMoveController : MonoBehaviour
         trailPosition.z = 1f;
     }
 
+    void OnDestroy()
+    {
+        GameEvent.UnSubscribe(OnGameEvent);
+    }
+
     public void OnEnable()
     {
         trailParticle.gameObject.SetActive(true);

@@ -182,7 +182,7 @@ public class PlayFabManager : MonoBehaviour {
 					InventoryController.Current.AddItemToInventory(invetoryItem);
 					GameObject attach = (GameObject)Instantiate(_inventoryItem, new Vector3(0, 0, 0), Quaternion.identity);
   					attach.transform.SetParent(inventoryAttachPoint, false);
-  					attach.GetComponent<InventoryData>().SetInventoryData(invetoryItem.Name, invetoryItem.PurchasedTime, InventoryController.Current.currentShopItem[item.ItemId].Icon);
+  					attach.GetComponent<InventoryData>().SetInventoryData(invetoryItem.Name, invetoryItem.PurchasedTime, InventoryController.Current.currentShopItem.TryGetValue(item.ItemId, out ShopItem shopItem) ? shopItem.Icon : null);
   				    RectTransform rectTransform = attach.GetComponent<RectTransform>();
 					rectTransform.anchoredPosition = new Vector2(-7, 258 - (index * 83));
   				    index++;

@@ -18,6 +18,11 @@ public class SpriteSpawnManager : MonoBehaviour {
         randomValue = new System.Random();
     }
 
+    private void OnDestroy()
+    {
+        GameEvent.UnSubscribe(OnContinueGame);
+    }
+
     private void Start()
     {
         // only here for first time loading
