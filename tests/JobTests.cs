@@ -308,7 +308,7 @@ public class JobTests : GameTest
         Assert.Equal("Can't buy product!", Text("PopUp/Title"));
         Do("click UnityAdsManager.PlayAdOrPlayMode trouble");
         Assert.Equal(GameStateID.Waiting, State);
-        // An owned item that the shop's list doesn't hold is listed without an icon.
+        // An owned item that the shop's list doesn't hold doesn't stop the login's setup.
         InventoryController.Current.currentShopItem.Remove("trouble");
         Login("bob");
         Assert.False(On("SettingUpPanel"));
