@@ -120,7 +120,7 @@ public class GameManager : MonoBehaviour,IFormData {
             case GameLevel.Basic:
                 for(int i = 0; i < FormListBasic.Length;i++){
                     int randomSpawn = r.Next(0, spawnPoint.Length);
-                    GameObject go = Instantiate(FormListBasic[i],spawnPoint[randomSpawn].position,Quaternion.identity) as GameObject;
+                    GameObject go = Instantiate(FormListBasic[i],spawnPoint[randomSpawn].position,Quaternion.identity);
                     formID = i;
                     spawnID = randomSpawn;
                     Transform spawn = spawnPoint[randomSpawn];
@@ -129,7 +129,7 @@ public class GameManager : MonoBehaviour,IFormData {
                 break;
             case GameLevel.Trouble:
                 for(int i = 0; i < FormListTrouble.Length;i++){
-			      GameObject go = Instantiate(FormListTrouble[i],troubleSpawnPoint.position,Quaternion.identity) as GameObject;
+			      GameObject go = Instantiate(FormListTrouble[i],troubleSpawnPoint.position,Quaternion.identity);
                   formID = i;
                   spawnID = 0;
 			      formSlot[i] =  new Form(i,go,troubleSpawnPoint,this);

@@ -180,7 +180,7 @@ public class PlayFabManager : MonoBehaviour {
   				if(item != null) {
 					InventoryItem invetoryItem = new InventoryItem(item.ItemId, item.DisplayName, item.PurchaseDate);
 					InventoryController.Current.AddItemToInventory(invetoryItem);
-					GameObject attach = (GameObject)Instantiate(_inventoryItem, new Vector3(0, 0, 0), Quaternion.identity);
+					GameObject attach = Instantiate(_inventoryItem, Vector3.zero, Quaternion.identity);
   					attach.transform.SetParent(inventoryAttachPoint, false);
   					attach.GetComponent<InventoryData>().SetInventoryData(invetoryItem.Name, invetoryItem.PurchasedTime, InventoryController.Current.currentShopItem.TryGetValue(item.ItemId, out ShopItem shopItem) ? shopItem.Icon : null);
   				    RectTransform rectTransform = attach.GetComponent<RectTransform>();
