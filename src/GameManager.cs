@@ -217,7 +217,7 @@ public class GameManager : MonoBehaviour,IFormData {
 	}
 
 	public bool IsFormActive(int formID){
-		return formSlot[formID].itemObject.activeSelf ? true : false;
+		return formSlot[formID].itemObject.activeSelf;
 	}
 
     void StopAllForms(){

@@ -62,6 +62,6 @@ public class InventoryController : MonoBehaviour {
 	}
 
 	public bool HasItem(string ID){
-		return _inventory.ContainsKey(ID) ? true : false;
+		return _inventory.ContainsKey(ID);
 	}
 }

@@ -103,7 +103,7 @@ public class PlayerData
 
     public static bool HasAlreadyWatchedNews(string ID)
     {
-        return (UnityEngine.PlayerPrefs.GetString("news_") == ID) ? true : false;
+        return UnityEngine.PlayerPrefs.GetString("news_") == ID;
     }
     
     

@@ -95,7 +95,7 @@ public class UIStateController : MonoBehaviour {
                 }
                 else
                 {
-                    UserInterface[i].PrefabItem.SetActive(false); ;
+                    UserInterface[i].PrefabItem.SetActive(false);
                 }
 
             }
