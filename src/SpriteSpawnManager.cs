@@ -49,26 +49,26 @@ public class SpriteSpawnManager : MonoBehaviour {
         switch (mode)
         {
             case GameLevel.Basic:
-                int chooseNextForm2;
+                int chooseNextBasicForm;
                 // Loops until it picks an index whose form is not active; SpawnObject calls it only
                 // when there is one.
                 do
                 {
                     // Next's upper bound is exclusive, so a list of length 4 yields 0 to 3; an
                     // empty list always yields 0.
-                    chooseNextForm2 = randomValue.Next(0, GameManager.CurrentManager.FormListBasic.Length);
+                    chooseNextBasicForm = randomValue.Next(0, GameManager.CurrentManager.FormListBasic.Length);
                 }
-                while (GameManager.CurrentManager.IsFormActive( chooseNextForm2));
-                GameManager.CurrentManager.SpawnFormByID(chooseNextForm2);
+                while (GameManager.CurrentManager.IsFormActive( chooseNextBasicForm));
+                GameManager.CurrentManager.SpawnFormByID(chooseNextBasicForm);
                 break;
             case GameLevel.Trouble:
-                int chooseNextForm3;
+                int chooseNextTroubleForm;
                 do
                 {
-                    chooseNextForm3 = randomValue.Next(0, GameManager.CurrentManager.FormListTrouble.Length);
+                    chooseNextTroubleForm = randomValue.Next(0, GameManager.CurrentManager.FormListTrouble.Length);
                 }
-                while (GameManager.CurrentManager.IsFormActive(chooseNextForm3));
-                GameManager.CurrentManager.SpawnFormByID(chooseNextForm3);
+                while (GameManager.CurrentManager.IsFormActive(chooseNextTroubleForm));
+                GameManager.CurrentManager.SpawnFormByID(chooseNextTroubleForm);
                 break;
         }
     }
