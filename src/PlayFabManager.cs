@@ -214,10 +214,10 @@ public class PlayFabManager : MonoBehaviour {
         var request = new GetLeaderboardRequest();
         request.StatisticName = "HScore";
         PlayFabClientAPI.GetLeaderboard(request, result => {
-            foreach (var rarity in result.Leaderboard)
+            foreach (var entry in result.Leaderboard)
             {
-                leaderBoardUser[rarity.Position].Name.text = rarity.DisplayName;
-                leaderBoardUser[rarity.Position].Score.text = rarity.StatValue.ToString();
+                leaderBoardUser[entry.Position].Name.text = entry.DisplayName;
+                leaderBoardUser[entry.Position].Score.text = entry.StatValue.ToString();
             }
         }, error => { UIStateController.Instance.CloseSettingUpPanel(); UIStateController.Instance.FirePopPupMessage("Error!", "Couldn't get rank data! Try again.");});
     }
@@ -228,12 +228,11 @@ public class PlayFabManager : MonoBehaviour {
         request.StatisticName = "HScore";
         PlayFabClientAPI.GetLeaderboard(request, result =>
         {
-            foreach (var rarity in result.Leaderboard)
+            foreach (var entry in result.Leaderboard)
             {
-                if (rarity.DisplayName == PlayerName)
+                if (entry.DisplayName == PlayerName)
                 {
-                    int rank = rarity.Position + 1;
-                    PlayerRank = rank;
+                    PlayerRank = entry.Position + 1;
                     UIStateController.Instance.SetUserInfo();
                     break;
                 }
