@@ -50,24 +50,19 @@ public class FXController : MonoBehaviour, IFormData {
 
 		switch(spawnID){
 			case 0:
-				int index0 = r.Next(3,3);
-				Point.transform.localPosition = SpawnPoints[index0].transform.localPosition;
+				Point.transform.localPosition = SpawnPoints[r.Next(3,3)].transform.localPosition;
 				break;
 			case 1:
-				int index1 = r.Next(1,3);
-				Point.transform.localPosition = SpawnPoints[index1].transform.localPosition;
+				Point.transform.localPosition = SpawnPoints[r.Next(1,3)].transform.localPosition;
 				break;
 			case 2:
-				int index2 = r.Next(0,3);
-				Point.transform.localPosition = SpawnPoints[index2].transform.localPosition;
+				Point.transform.localPosition = SpawnPoints[r.Next(0,3)].transform.localPosition;
 				break;
 			case 3:
-				int index3 = r.Next(0,3);
-				Point.transform.localPosition = SpawnPoints[index3].transform.localPosition;
+				Point.transform.localPosition = SpawnPoints[r.Next(0,3)].transform.localPosition;
 				break;
 			case 4:
-				int index4 = r.Next(0,0);
-				Point.transform.localPosition = SpawnPoints[index4].transform.localPosition;
+				Point.transform.localPosition = SpawnPoints[r.Next(0,0)].transform.localPosition;
 				break;
 		}
 	}

@@ -123,8 +123,7 @@ public class GameManager : MonoBehaviour,IFormData {
                     GameObject go = Instantiate(FormListBasic[i],spawnPoint[randomSpawn].position,Quaternion.identity);
                     formID = i;
                     spawnID = randomSpawn;
-                    Transform spawn = spawnPoint[randomSpawn];
-                    formSlot[i] =  new Form(i,go,spawn,this);
+                    formSlot[i] =  new Form(i,go,spawnPoint[randomSpawn],this);
                 }
                 break;
             case GameLevel.Trouble:

@@ -45,8 +45,7 @@ public class PlayerData
         }
 
         int gamesLost = UnityEngine.PlayerPrefs.GetInt(lostKey);
-        int newvalue = gamesLost + 1;
-        UnityEngine.PlayerPrefs.SetInt(lostKey, newvalue);
+        UnityEngine.PlayerPrefs.SetInt(lostKey, gamesLost + 1);
     }
 
     public static void SetLoginData(string email, string pass)
