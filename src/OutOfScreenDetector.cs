@@ -4,7 +4,7 @@ public class OutOfScreenDetector : MonoBehaviour {
 	
 
 	public void OnBecameInvisible(){
-		IFormData fromData = transform.parent.GetComponent<FXController>();
-		GameEvent.FireGameEvent(GameEventParameter.Ground,fromData.formID);
+		IFormData formData = transform.parent.GetComponent<FXController>();
+		GameEvent.FireGameEvent(GameEventParameter.Ground,formData.formID);
 	}
 }
